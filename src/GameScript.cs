@@ -184,6 +184,10 @@ public class GameScript : MonoBehaviour {
 			currentCash = PlayerPrefs.GetInt ("CurrentCash");
 		} 
 
+		OpenIABEventManager.purchaseSucceededEvent += purchaseSucceededEvent;
+		OpenIABEventManager.queryInventorySucceededEvent += OnQueryInventorySucceededEvent;
+		OpenIABEventManager.billingSupportedEvent += OnBillingSupported;
+
 		//disable all controls canvases(for editor)
 		for (int i = 0; i < controlsCanvas.Length; i++) {
 			controlsCanvas [i].SetActive (false);

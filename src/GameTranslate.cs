@@ -29,7 +29,7 @@ public class GameTranslate : MonoBehaviour {
 	void Start () {
 		languageManager = LanguageManager.Instance;
 
-		if (!PlayerPrefs.HasKey ("language")) {
+		if (!PlayerPrefs.HasKey ("Language")) {
 
 			// Get the best native language supported by the application.
 			// No need to call any Change Culture methods after this
