@@ -566,7 +566,7 @@ public class MainMenuScript : MonoBehaviour {
                 sureCanvas.enabled = true;
             }
             else {
-                prevCanvas = garageCanvas;
+                prevCanvas = colorCanvas;
                 colorCanvas.enabled = false;
                 shopCanvas.enabled = true;
             }

@@ -124,7 +124,7 @@ public class JobTests {
 		Host.Boot ();
 		Run ("SelectColor 3");
 		Assert.True (Menu.shopCanvas.enabled && !Menu.sureCanvas.enabled);
-		Assert.Same (Menu.garageCanvas, Menu.prevCanvas);
+		Assert.Same (Menu.colorCanvas, Menu.prevCanvas);
 
 		Run ("tempShopTest", "SelectColor 3");
 		Assert.Equal ("200", Menu.sureString.text);
