@@ -184,7 +184,7 @@ public class GameScript : MonoBehaviour {
 			currentCash = PlayerPrefs.GetInt ("CurrentCash");
 		} 
 
-		OpenIABEventManager.purchaseSucceededEvent += purchaseSucceededEvent;
+		OpenIABEventManager.purchaseSucceededEvent += OnPurchaseSucceededEvent;
 		OpenIABEventManager.queryInventorySucceededEvent += OnQueryInventorySucceededEvent;
 		OpenIABEventManager.billingSupportedEvent += OnBillingSupported;
 
@@ -481,7 +481,7 @@ public class GameScript : MonoBehaviour {
 		OpenIAB.queryInventory (new string[]{SKU_1, SKU_2, SKU_3, SKU_4});
 	}
 
-	private void purchaseSucceededEvent(Purchase purchase) {
+	private void OnPurchaseSucceededEvent(Purchase purchase) {
 		if (purchase.Sku == SKU_1) {
 			currentCash += purchaseAmount [0];
 			failCashText.text = "" + currentCash+"C";

@@ -145,7 +145,7 @@ public class MainMenuScript : MonoBehaviour {
 
         OnePF.OpenIAB.init(options);
 
-        OpenIABEventManager.purchaseSucceededEvent += purchaseSucceededEvent;
+        OpenIABEventManager.purchaseSucceededEvent += OnPurchaseSucceededEvent;
 
         OpenIABEventManager.queryInventorySucceededEvent += OnQueryInventorySucceededEvent;
 
@@ -778,7 +778,7 @@ public class MainMenuScript : MonoBehaviour {
         OnePF.OpenIAB.queryInventory(new string[] { SKU_1, SKU_2, SKU_3, SKU_4 });
     }
 
-    void purchaseSucceededEvent(OnePF.Purchase purchase) {
+    void OnPurchaseSucceededEvent(OnePF.Purchase purchase) {
         if (purchase.Sku == SKU_1) {
             currentCash += purchaseAmount[0];
             cashTXT.text = string.Empty + currentCash + "C";
