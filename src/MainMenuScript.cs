@@ -476,7 +476,7 @@ public class MainMenuScript : MonoBehaviour {
         {
             PlayerPrefs.SetInt("CurrentCash", 0);
             currentCash = 0;
-            cashTXT.text = string.Empty + 0 + "C";
+            cashTXT.text = string.Empty + currentCash + "C";
         }
         else if (PlayerPrefs.HasKey("CurrentCash"))
         {
@@ -487,7 +487,7 @@ public class MainMenuScript : MonoBehaviour {
         if (!PlayerPrefs.HasKey("Sound"))
         {
             soundVolume = 1;
-            AudioListener.volume = 1;
+            AudioListener.volume = soundVolume;
             PlayerPrefs.SetFloat("Sound", soundVolume);
             soundGO = GameObject.Find("SoundToggle").GetComponent<Toggle>();
             soundGO.isOn = true;
