@@ -12,8 +12,8 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// The jobs of ../shared/JOBS.md, run as the host runs them: its scenes, its start, its typed commands.
-public class JobTests {
+// What the menu and the race do, run as the host runs them: its scenes, its start, its typed commands.
+public class GameTests {
 
 	static MainMenuScript Menu => Object.FindObjectOfType<MainMenuScript> ();
 	static GameScript Game => Object.FindObjectOfType<GameScript> ();
@@ -59,7 +59,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M1_MenuStartWritesDefaultsThenRestoresWhatIsSaved () {
+	public void MenuStartWritesDefaultsThenRestoresWhatIsSaved () {
 		string output = Output (Host.Boot);
 		Assert.Contains ("not signed in", output);
 		Assert.Contains ("Billing (stand-in) started", output);
@@ -86,7 +86,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M1_SavedUnlockStringsShorterThanFullAreFilledWithLocked () {
+	public void SavedUnlockStringsShorterThanFullAreFilledWithLocked () {
 		Host.Boot ();
 		PlayerPrefs.SetString ("OwnedCars", "01");
 		PlayerPrefs.SetString ("OpenedLevels", "1");
@@ -100,7 +100,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M2_CarsTooFewCoinsOpensShopThenBuyThenSelectOwned () {
+	public void CarsTooFewCoinsOpensShopThenBuyThenSelectOwned () {
 		Host.Boot ();
 		Run ("SelectCar 1");
 		Assert.True (Menu.shopCanvas.enabled && !Menu.garageCanvas.enabled && !Menu.sureCanvas.enabled);
@@ -120,7 +120,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M3_ColoursTooFewCoinsOpensShopThenBuyThenSelectOwned () {
+	public void ColoursTooFewCoinsOpensShopThenBuyThenSelectOwned () {
 		Host.Boot ();
 		Run ("SelectColor 3");
 		Assert.True (Menu.shopCanvas.enabled && !Menu.sureCanvas.enabled);
@@ -139,7 +139,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M4_LevelsTooFewCoinsOpensShopThenBuyThenSelectOwned () {
+	public void LevelsTooFewCoinsOpensShopThenBuyThenSelectOwned () {
 		Host.Boot ();
 		Run ("SelectLevel 2");
 		Assert.True (Menu.shopCanvas.enabled);
@@ -157,7 +157,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M5_SettingsSwitchControlsSoundShadowsAndMusic () {
+	public void SettingsSwitchControlsSoundShadowsAndMusic () {
 		Host.Boot ();
 		Run ("set tiltControls true", "switchControls false");
 		Assert.Equal ((1, false), (PlayerPrefs.GetInt ("Controls"), Menu.buttonControls.isOn));
@@ -175,7 +175,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M6_NavigationScrollbarsCanvasesAndExit () {
+	public void NavigationScrollbarsCanvasesAndExit () {
 		Host.Boot ();
 		Run ("CarScrollbarMove 1", "levelsScrollbarMove 1");
 		Assert.Equal ((1f / 6, 0.2f), (Menu.carsScrollbar.value, Menu.levelsScrollbar.value));
@@ -200,7 +200,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M7_RaceResetsStageAndScoreAndLoadsTheChosenLevel () {
+	public void RaceResetsStageAndScoreAndLoadsTheChosenLevel () {
 		Host.Boot ();
 		MainMenuScript menu = Menu;
 		Run ("tempShopTest", "SelectLevel 1", "DoThis");
@@ -213,7 +213,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M8_ShopCreditsOnlyTheStoresAnswers () {
+	public void ShopCreditsOnlyTheStoresAnswers () {
 		Host.Boot ();
 		Assert.Contains ("not paid", Run ("purchaseItem 2"));
 		Assert.Equal ("0C", Menu.cashTXT.text);
@@ -232,7 +232,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M9_LeaderboardAndShare () {
+	public void LeaderboardAndShare () {
 		Host.Boot ();
 		Assert.Contains ("Leaderboards shown", Run ("LeaderBoard"));
 		string shared = Run ("Share");
@@ -242,7 +242,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void M10_MenuTextFromTheLanguageFileThenTheSavedLanguage () {
+	public void MenuTextFromTheLanguageFileThenTheSavedLanguage () {
 		Host.Boot ();
 		MMTranslate translate = Object.FindObjectOfType<MMTranslate> ();
 		Assert.Equal (("Garage", "Back", "Are you sure?"), (translate.garage.text, translate.backShop.text, translate.sure.text));
@@ -255,7 +255,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G1_RaceStartSpawnsTheCarAndWaitsPausedForTheLights () {
+	public void RaceStartSpawnsTheCarAndWaitsPausedForTheLights () {
 		Host.Boot ();
 		PlayerPrefs.SetInt ("SelectedCar", 2);
 		PlayerPrefs.SetInt ("Controls", 1);
@@ -271,7 +271,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G1_RoadMarkersLieAheadOfTheStartEachWithinTheBoundOfTheOneBefore () {
+	public void RoadMarkersLieAheadOfTheStartEachWithinTheBoundOfTheOneBefore () {
 		StartRace ();
 		RoadGenerator road = Object.FindObjectOfType<RoadGenerator> ();
 		Vector3[] markers = SceneManager.GetActiveScene ().GetRootGameObjects ().Where (o => o.name == "marker(Clone)").Select (o => o.transform.position).ToArray ();
@@ -286,7 +286,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G1_TimerTextIsMinutesAndTwoDigitSeconds () {
+	public void TimerTextIsMinutesAndTwoDigitSeconds () {
 		StartRace (2);
 		Assert.Equal ("0:50", Game.timerText.text);
 		Run ("ResumeGame", "update 45.5");
@@ -296,7 +296,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G2_LightsHoldTheCarThenTimerAndScoreRunUntilTimeIsUp () {
+	public void LightsHoldTheCarThenTimerAndScoreRunUntilTimeIsUp () {
 		StartRace (2);
 		Run ("drive 10", "ResumeGame", "update 2.5");
 		Assert.Equal (("light2", 0f), (Game.startLight.sprite.name, Game.carTransform.position.z));
@@ -314,7 +314,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G3_PauseStopsTheClockAndTheEngineSoundUntilResumed () {
+	public void PauseStopsTheClockAndTheEngineSoundUntilResumed () {
 		StartRace ();
 		Run ("ResumeGame", "update 4.5", "drive 10.25", "update 2", "PauseGame");
 		CarAudio sound = Game.carTransform.GetComponent<CarAudio> ();
@@ -329,7 +329,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G4_RescuePutsTheCarBackUprightAndStopped () {
+	public void RescuePutsTheCarBackUprightAndStopped () {
 		StartRace ();
 		Run ("ResumeGame", "update 4.5", "drive 10", "update 1", "SetRescuePoint 0 0 40");
 		Game.carTransform.rotation = new Quaternion { z = 1 };
@@ -340,7 +340,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G5_FinishAddsTheTimeBonusSavesTheStageThenNextLevel () {
+	public void FinishAddsTheTimeBonusSavesTheStageThenNextLevel () {
 		StartRace (1);
 		Run ("ResumeGame", "update 4.5", "drive 10.25", "update 2.2", "Finish");
 		Assert.True (Game.finishCanvas.enabled && Game.finRecord.enabled);
@@ -351,7 +351,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G5_RecordMarkOnlyWhenTheScoreBeatsTheHighScore () {
+	public void RecordMarkOnlyWhenTheScoreBeatsTheHighScore () {
 		StartRace ();
 		PlayerPrefs.SetInt ("HighScore", 1000);
 		Host.Load (1);
@@ -364,7 +364,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G6_FailThenRetryRestartOrExit () {
+	public void FailThenRetryRestartOrExit () {
 		StartRace (2);
 		PlayerPrefs.SetInt ("CurrentCash", 1000);
 		Host.Load (1);
@@ -387,7 +387,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G6_BuyRetryWithTooFewCoinsOpensTheShopAndNoCancelsTheConfirm () {
+	public void BuyRetryWithTooFewCoinsOpensTheShopAndNoCancelsTheConfirm () {
 		StartRace (2);
 		Run ("Fail", "BuyRetry");
 		Assert.True (Game.shopCanvas.enabled && !Game.sureCanvas.enabled);
@@ -399,7 +399,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G7_SwitchControlsShowsThatCanvasAndSavesIt () {
+	public void SwitchControlsShowsThatCanvasAndSavesIt () {
 		StartRace ();
 		Run ("SwitchControls 1");
 		Assert.True (Game.controlsCanvas [1].activeSelf && !Game.controlsCanvas [0].activeSelf);
@@ -407,7 +407,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G8_ShopInTheRaceCreditsOnlyTheStoresAnswers () {
+	public void ShopInTheRaceCreditsOnlyTheStoresAnswers () {
 		StartRace ();
 		Assert.Contains ("not paid", Run ("PurchaseGoods 3"));
 		Assert.Equal ("0C", Game.failCashText.text);
@@ -419,7 +419,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G9_ShareScoresReportsTheHighScoreAndShowsTheLeaderboard () {
+	public void ShareScoresReportsTheHighScoreAndShowsTheLeaderboard () {
 		StartRace ();
 		PlayerPrefs.SetInt ("HighScore", 321);
 		Host.Load (1);
@@ -429,7 +429,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void G10_RaceTextFromTheLanguageFileThenTheSavedLanguage () {
+	public void RaceTextFromTheLanguageFileThenTheSavedLanguage () {
 		StartRace ();
 		GameTranslate1 translate1 = Object.FindObjectOfType<GameTranslate1> ();
 		Assert.Equal (("Restart", "Rescue car", "Yes", "Time bonus"), (Object.FindObjectOfType<GameTranslate> ().restart.text, translate1.rescueCar.text, translate1.yes.text, translate1.timeBonus.text));
